@@ -378,13 +378,13 @@ namespace Custom_Service_Manager
                     // only refreshes.
                     if (sc.Status == ServiceControllerStatus.Paused)
                     {
-                        pauseButton.Text = "Un-Pause Service";
+                        pauseButton.Text = "Pause Service";
                         sc.Continue();
                         sc.WaitForStatus(ServiceControllerStatus.Running, new TimeSpan(0, 0, 0, 30, 0));
                     }
                     else if (sc.Status == ServiceControllerStatus.Running)
                     {
-                        pauseButton.Text = "Pause Service";
+                        pauseButton.Text = "Un-Pause Service";
                         sc.Pause();
                         sc.WaitForStatus(ServiceControllerStatus.Paused, new TimeSpan(0, 0, 0, 30, 0));
                     }
