@@ -88,7 +88,7 @@ namespace Custom_Service_Manager
 
                     while (enum1.MoveNext())
                     {
-                        writer.Write("\t<service>" + enum1.Current + "</service>\r\n");
+                        writer.Write("\t<service>" + System.Security.SecurityElement.Escape(enum1.Current) + "</service>\r\n");
                     }
                     writer.WriteLine("</serviceList>\r\n");
                     writer.WriteLine("</xml>");
