@@ -112,6 +112,7 @@ namespace Custom_Service_Manager.Tests
             DateTime before = new DateTime(2000, 1, 1);
             File.SetLastWriteTime("services.tsv", before);
             main.restartButton.PerformClick();
+            // Running before and after: the table's write time shows that it was stopped and started.
             Assert.Equal("Running", Row("Spooler")[3]);
             Assert.True(File.GetLastWriteTime("services.tsv") > before);
         }
@@ -142,20 +143,21 @@ namespace Custom_Service_Manager.Tests
         public void AddServiceWatchesTheSelectedServices()
         {
             Watch("Windows Time");
+            File.AppendAllText("services.tsv", "Fax\tFax & Scan\tManual\tStopped\ttrue\ttrue\n");
             // A leftover of an earlier failed save must not stop the next one.
             File.WriteAllText("services2.xml", "");
             Open();
             AddServiceForm dialog = new AddServiceForm(main);
             dialog.Show();
             ListBox list = Field<ListBox>(dialog, "AddServiceList");
-            Assert.Equal(new[] { "Print Spooler", "Remote Registry", "Windows Update" }, Listed(list));
+            Assert.Equal(new[] { "Fax & Scan", "Print Spooler", "Remote Registry", "Windows Update" }, Listed(list));
 
             Field<Button>(dialog, "addSelectAll").PerformClick();
-            Assert.Equal(3, list.SelectedItems.Count);
+            Assert.Equal(4, list.SelectedItems.Count);
             Field<Button>(dialog, "AddServiceButton").PerformClick();
 
             // The main list is read back from services.xml.
-            Assert.Equal(new[] { "Print Spooler", "Remote Registry", "Windows Time", "Windows Update" }, Listed(main.serviceList));
+            Assert.Equal(new[] { "Fax & Scan", "Print Spooler", "Remote Registry", "Windows Time", "Windows Update" }, Listed(main.serviceList));
             Assert.False(File.Exists("services1.xml") || File.Exists("services2.xml"));
         }
 
