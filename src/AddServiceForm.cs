@@ -111,7 +111,8 @@ namespace Custom_Service_Manager
                     MessageBox.Show(ex.Message + "\n" + ex.StackTrace);
                     try { writer.Close(); } catch { }
                     try { File.Delete("services1.xml"); } catch { }
-                    try { File.Delete("services2.xml"); } catch { }
+                    // services2.xml still holds the old list when services.xml is gone; put it back.
+                    try { if (!File.Exists("services.xml")) File.Move("services2.xml", "services.xml"); File.Delete("services2.xml"); } catch { }
                 }
             }
         }
