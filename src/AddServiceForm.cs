@@ -25,16 +25,16 @@ namespace Custom_Service_Manager
             foreach (ServiceController controller in l)
             {
                 // Set when the service is already on the watch list, in which case it is skipped.
-                bool add = false;
+                bool onWatchList = false;
                 for (int i = 0; i < owner.serviceList.Items.Count; i++)
                 {
                     if (owner.serviceList.Items[i].ToString().ToLower() == controller.DisplayName.ToLower())
                     {
-                        add = true;
+                        onWatchList = true;
                         break;
                     }
                 }
-                if (!add)
+                if (!onWatchList)
                 {
                     AddServiceList.Items.Add(controller.DisplayName);
                 }
