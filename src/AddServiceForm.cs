@@ -74,7 +74,7 @@ namespace Custom_Service_Manager
                     // The watch list plus the selection is sorted so the saved file keeps the list
                     // in order.
                     l.Sort(delegate(string s1, string s2) { return s1.CompareTo(s2); });
-                    var enum1 = (IEnumerator<string>)l.GetEnumerator();
+                    IEnumerator<string> names = l.GetEnumerator();
 
                     if (l.Count == 0)
                     {
@@ -86,9 +86,9 @@ namespace Custom_Service_Manager
                     writer.Write("<xml>\r\n");
                     writer.Write("<serviceList>\r\n");
 
-                    while (enum1.MoveNext())
+                    while (names.MoveNext())
                     {
-                        writer.Write("\t<service>" + System.Security.SecurityElement.Escape(enum1.Current) + "</service>\r\n");
+                        writer.Write("\t<service>" + System.Security.SecurityElement.Escape(names.Current) + "</service>\r\n");
                     }
                     writer.WriteLine("</serviceList>\r\n");
                     writer.WriteLine("</xml>");
