@@ -553,13 +553,13 @@ namespace Custom_Service_Manager
             path.NamespacePath = @"root\CIMV2";
             path.RelativePath = @"Win32_Service.Name='" + ServiceName + "'";
 
-            ManagementObject obj1 = new System.Management.ManagementObject(path);
-            ManagementBaseObject inParams = obj1.GetMethodParameters(Action);
+            ManagementObject service = new System.Management.ManagementObject(path);
+            ManagementBaseObject inParams = service.GetMethodParameters(Action);
 
             // ChangeStartMode accepts "Automatic", "Manual" and "Disabled" but not "Unknown", so
             // that choice comes back as a failure. A null SelectedItem throws here.
             inParams[AttributeName] = startMode.SelectedItem.ToString();
-            outParams = obj1.InvokeMethod(Action, inParams, null);
+            outParams = service.InvokeMethod(Action, inParams, null);
 
             // WMI returns ReturnValue as a boxed uint32, so it is cast directly.
             uint i = (uint)outParams.Properties["ReturnValue"].Value;
@@ -577,12 +577,12 @@ namespace Custom_Service_Manager
             path.NamespacePath = @"root\CIMV2";
             path.RelativePath = "Win32_Service.Name='" + ServiceName + "'";
 
-            ManagementObject obj1 = new System.Management.ManagementObject(path);
+            ManagementObject service = new System.Management.ManagementObject(path);
 
             // Single-element array; callers read index 0 as the start mode.
             string[] s = new string[1];
 
-            s[0] = obj1.GetPropertyValue("StartMode").ToString();
+            s[0] = service.GetPropertyValue("StartMode").ToString();
             return s;
         }
 
